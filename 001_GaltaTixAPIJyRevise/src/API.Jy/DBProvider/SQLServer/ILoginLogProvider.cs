@@ -1,0 +1,9 @@
+namespace DormeVex.DBProvider
+{
+    public interface ILoginLogProvider
+    {
+        void Insert(string mobile);
+        int GetLoginCount(string mobile);
+    }
+
+}

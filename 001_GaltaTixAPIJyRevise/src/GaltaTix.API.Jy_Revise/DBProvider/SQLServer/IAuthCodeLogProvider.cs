@@ -1,0 +1,14 @@
+using DormeVex.Entity;
+
+
+
+namespace DormeVex.DBProvider
+{ 
+    public interface IAuthCodeLogProvider
+    {
+        void Insert(AuthCodeLogEntity entity);
+        int GetCount(string mobile, string isRegister);
+        AuthCodeLogEntity FindEntity(string mobile, string isRegister);
+        bool Exists(string mobile, string isRegister);
+    }
+}
