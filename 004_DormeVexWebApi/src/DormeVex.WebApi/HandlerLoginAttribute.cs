@@ -9,6 +9,7 @@ using DormeVex.WebApi.Models;
 
 namespace DormeVex.WebApi
 {
+    [System.AttributeUsage(System.AttributeTargets.Class | System.AttributeTargets.Method, Inherited = true, AllowMultiple = false)]
     public class HandlerLoginAttribute : AuthorizeAttribute
     {
         private LoginMode _customMode;

@@ -2,7 +2,7 @@ using System;
 using System.Net.Http;
 using System.Web.Http;
 using System.IO;
-using MiveNex.Util;
+using UpCore.Util;
 using System.Drawing;
 using System.Web;
 using System.Drawing.Imaging;
