@@ -124,7 +124,7 @@ public class Session
                 var w = new BinaryWriter(output);
                 switch (type)
                 {
-                    case 0x12: Prelogin(w); Send(0x04, output, true); continue;
+                    case 0x12: Prelogin(w); break;
                     case 0x10: Login(w, payload); break;
                     case 0x01: Batch(w, payload); break;
                     case 0x03: Rpc(w, payload); break;
@@ -132,7 +132,7 @@ public class Session
                     case 0x06: Done(w, 0xFD, 0x20, 0); break;
                     default: throw new IOException("unknown packet type " + type);
                 }
-                Send(0x04, output, false);
+                Send(output);
             }
         }
         catch (Exception e) when (e is IOException or EndOfStreamException or SocketException) { }
@@ -169,16 +169,17 @@ public class Session
         return buffer;
     }
 
-    void Send(byte type, MemoryStream output, bool single)
+    /// <summary>Sends a response in packets of the negotiated size.</summary>
+    void Send(MemoryStream output)
     {
         byte[] data = output.ToArray();
-        int chunk = single ? Math.Max(data.Length, 1) : packetSize - 8, offset = 0;
+        int chunk = packetSize - 8, offset = 0;
         byte packetId = 1;
         do
         {
             int length = Math.Min(chunk, data.Length - offset);
             bool last = offset + length >= data.Length;
-            stream.Write(new byte[] { type, (byte)(last ? 1 : 0), (byte)((length + 8) >> 8), (byte)(length + 8), 0, 51, packetId++, 0 });
+            stream.Write(new byte[] { 0x04, (byte)(last ? 1 : 0), (byte)((length + 8) >> 8), (byte)(length + 8), 0, 51, packetId++, 0 });
             stream.Write(data, offset, length);
             offset += length;
         } while (offset < data.Length);
@@ -280,17 +281,15 @@ public class Session
         {
             if (reader.FieldCount == 0) continue;
             var rows = new List<object[]>();
-            string[] declared = new string[reader.FieldCount];
-            bool first = true;
+            string[] declared = null;
             while (reader.Read())
             {
                 var row = new object[reader.FieldCount];
                 reader.GetValues(row);
                 rows.Add(row);
-                if (first) for (int i = 0; i < declared.Length; i++) declared[i] = reader.GetDataTypeName(i).ToUpperInvariant();
-                first = false;
+                declared ??= DeclaredTypes(reader);
             }
-            if (first) for (int i = 0; i < declared.Length; i++) declared[i] = reader.GetDataTypeName(i).ToUpperInvariant();
+            declared ??= DeclaredTypes(reader);
             var types = declared.Select((d, i) => ColumnType(d, rows.Select(r => r[i]))).ToArray();
             w.Write((byte)0x81);
             w.Write((ushort)types.Length);
@@ -310,6 +309,10 @@ public class Session
         } while (reader.NextResult());
         return Math.Max(0, reader.RecordsAffected);
     }
+
+    /// <summary>The columns' declared types, or where there is none (an expression), their values' storage class.</summary>
+    static string[] DeclaredTypes(SqliteDataReader reader) =>
+        Enumerable.Range(0, reader.FieldCount).Select(i => reader.GetDataTypeName(i).ToUpperInvariant()).ToArray();
 
     static TdsType ColumnType(string declared, IEnumerable<object> values)
     {
