@@ -79,20 +79,24 @@ public class JobTests(Service service)
     }
 
     [Fact]
-    public async Task ClientBind_binds_the_number_to_the_member()
+    public async Task ClientBind_binds_the_number_with_the_ifs_customers_details()
     {
         var (_, token) = await service.Member();
-        Assert.Equal("00", Code(await service.Json("client/bind", new { clientNo = 100001 }, token)));
         Assert.Equal("00", Code(await service.Json("client/bind", new { clientNo = 100003 }, token)));
+        var bound = (await service.Form("client/queryList", token))["data"]!.AsArray().Single()!;
+        Assert.Equal("建设大道99号", (string)bound["address"]!);
+        Assert.Equal("13800000003", (string)bound["mobile"]!);
+        Assert.Equal("110101197803035678", (string)bound["idCard"]!);
     }
 
     [Fact]
-    public async Task ClientQueryList_returns_the_members_bound_customers()
+    public async Task ClientQueryList_returns_only_the_members_own_customers()
     {
         var (_, token) = await service.Member();
+        var (_, other) = await service.Member();
         await service.Json("client/bind", new { clientNo = 100001 }, token);
+        await service.Json("client/bind", new { clientNo = 100002 }, other);
         var list = (await service.Form("client/queryList", token))["data"]!.AsArray();
-        Assert.Equal("幸福路1号", (string)list.Single()!["address"]!);
         Assert.Equal(100001, (long)list.Single()!["clientNo"]!);
     }
 
