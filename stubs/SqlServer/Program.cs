@@ -48,11 +48,10 @@ public static class Program
 }
 
 /// <summary>A column or parameter type as TDS describes it.</summary>
-public record TdsType(byte Code, int Length, byte Scale = 0)
+public record TdsType(byte Code, int Length)
 {
-    public static readonly TdsType Int = new(0x26, 4), BigInt = new(0x26, 8), TinyInt = new(0x26, 1), SmallInt = new(0x26, 2),
-        Bit = new(0x68, 1), DateTime = new(0x6F, 8), Float = new(0x6D, 8), Guid = new(0x24, 16),
-        NVarChar = new(0xE7, 8000), VarBinary = new(0xA5, 8000);
+    public static readonly TdsType Int = new(0x26, 4), BigInt = new(0x26, 8), TinyInt = new(0x26, 1),
+        Bit = new(0x68, 1), DateTime = new(0x6F, 8), Guid = new(0x24, 16), NVarChar = new(0xE7, 8000);
 }
 
 public class Session
@@ -319,23 +318,20 @@ public class Session
         var present = values.Where(v => v != DBNull.Value).ToList();
         if (declared.Contains("BIGINT")) return TdsType.BigInt;
         if (declared.Contains("TINYINT")) return TdsType.TinyInt;
-        if (declared.Contains("SMALLINT")) return TdsType.SmallInt;
         if (declared.Contains("INT")) return present.All(v => v is long l && l >= int.MinValue && l <= int.MaxValue) ? TdsType.Int : TdsType.BigInt;
         if (declared.Contains("BIT")) return TdsType.Bit;
         if (declared.Contains("DATE")) return TdsType.DateTime;
         if (declared.Contains("UNIQUEIDENTIFIER")) return TdsType.Guid;
-        if (declared is "REAL" or "FLOAT" or "DOUBLE") return TdsType.Float;
-        if (declared.Contains("BLOB") || declared.Contains("BINARY")) return present.Count > 0 ? TdsType.VarBinary : TdsType.NVarChar;
         return TdsType.NVarChar;
     }
 
     static void TypeInfo(BinaryWriter w, TdsType type)
     {
         w.Write(type.Code);
-        if (type.Code == 0xE7 || type.Code == 0xA5)
+        if (type.Code == 0xE7)
         {
             w.Write((ushort)type.Length);
-            if (type.Code == 0xE7) w.Write(Collation);
+            w.Write(Collation);
         }
         else
         {
@@ -345,7 +341,7 @@ public class Session
 
     static void Value(BinaryWriter w, TdsType type, object value)
     {
-        bool varLength = type.Code == 0xE7 || type.Code == 0xA5;
+        bool varLength = type.Code == 0xE7;
         if (value == null || value == DBNull.Value)
         {
             if (varLength) w.Write((ushort)0xFFFF); else w.Write((byte)0);
@@ -359,14 +355,12 @@ public class Session
                 data = BitConverter.GetBytes(number)[..type.Length];
                 break;
             case 0x68: data = new[] { (byte)(Convert.ToInt64(value, CultureInfo.InvariantCulture) != 0 ? 1 : 0) }; break;
-            case 0x6D: data = BitConverter.GetBytes(Convert.ToDouble(value, CultureInfo.InvariantCulture)); break;
             case 0x24: data = (value is byte[] bytes ? new Guid(bytes) : Guid.Parse(value.ToString())).ToByteArray(); break;
             case 0x6F:
                 var date = System.DateTime.Parse(value.ToString(), CultureInfo.InvariantCulture);
                 data = BitConverter.GetBytes((int)(date.Date - Epoch).TotalDays)
                     .Concat(BitConverter.GetBytes((uint)Math.Round(date.TimeOfDay.TotalMilliseconds * 0.3))).ToArray();
                 break;
-            case 0xA5: data = (byte[])value; break;
             default: data = Ucs(Convert.ToString(value, CultureInfo.InvariantCulture)); break;
         }
         if (varLength) w.Write((ushort)data.Length); else w.Write((byte)data.Length);
@@ -454,6 +448,7 @@ public class Session
         Done(w, 0xFE, 0, 0);
     }
 
+    /// <summary>Reads the parameter types this project's calls send: int, bigint, bit, datetime, uniqueidentifier and nvarchar.</summary>
     static Parameter ReadParameter(BinaryReader r)
     {
         string name = Encoding.Unicode.GetString(r.ReadBytes(r.ReadByte() * 2));
@@ -461,34 +456,18 @@ public class Session
         byte code = r.ReadByte();
         switch (code)
         {
-            case 0x30: case 0x32: case 0x34: case 0x38: case 0x7F:
-                int size = code switch { 0x30 => 1, 0x32 => 1, 0x34 => 2, 0x38 => 4, _ => 8 };
-                return new Parameter(name, output, new TdsType(0x26, size), Integer(r.ReadBytes(size)));
-            case 0x26: case 0x68: case 0x6D: case 0x6F: case 0x24: case 0x6A: case 0x6C: case 0x2A:
+            case 0x26: case 0x68: case 0x6F: case 0x24:
             {
-                byte length = code == 0x2A ? (byte)0 : r.ReadByte();
-                byte precisionOrScale = code is 0x6A or 0x6C or 0x2A ? r.ReadByte() : (byte)0;
-                byte scale = code is 0x6A or 0x6C ? r.ReadByte() : precisionOrScale;
-                var type = new TdsType(code, length, scale);
+                var type = new TdsType(code, r.ReadByte());
                 byte[] data = r.ReadBytes(r.ReadByte());
                 return new Parameter(name, output, type, data.Length == 0 ? null : ToSqlite(type, data));
             }
-            case 0xE7: case 0xEF: case 0xA7: case 0xAF: case 0xA5: case 0xAD:
+            case 0xE7:
             {
                 ushort max = r.ReadUInt16();
-                if (code is 0xE7 or 0xEF or 0xA7 or 0xAF) r.ReadBytes(5);
+                r.ReadBytes(5);
                 byte[] data = max == 0xFFFF ? Plp(r) : r.ReadUInt16() is ushort len and not 0xFFFF ? r.ReadBytes(len) : null;
-                object value = data == null ? null : code is 0xA5 or 0xAD ? data : code is 0xE7 or 0xEF ? Encoding.Unicode.GetString(data) : Encoding.UTF8.GetString(data);
-                return new Parameter(name, output, new TdsType(code is 0xA5 or 0xAD ? (byte)0xA5 : (byte)0xE7, 8000), value);
-            }
-            case 0x63: case 0x23: case 0x22:
-            {
-                r.ReadInt32();
-                if (code != 0x22) r.ReadBytes(5);
-                int len = r.ReadInt32();
-                byte[] data = len < 0 ? null : r.ReadBytes(len);
-                object value = data == null ? null : code == 0x22 ? data : code == 0x63 ? Encoding.Unicode.GetString(data) : Encoding.UTF8.GetString(data);
-                return new Parameter(name, output, code == 0x22 ? TdsType.VarBinary : TdsType.NVarChar, value);
+                return new Parameter(name, output, TdsType.NVarChar, data == null ? null : Encoding.Unicode.GetString(data));
             }
             default: throw new IOException("unsupported parameter type 0x" + code.ToString("X2"));
         }
@@ -502,34 +481,17 @@ public class Session
         return data.ToArray();
     }
 
-    static long Integer(byte[] data) => data.Length switch
-    {
-        1 => data[0], 2 => BitConverter.ToInt16(data), 4 => BitConverter.ToInt32(data), _ => BitConverter.ToInt64(data)
-    };
-
     /// <summary>A parameter's value as SQLite stores it: numbers, text dates and GUIDs as Guid.ToString() gives them.</summary>
     static object ToSqlite(TdsType type, byte[] data)
     {
         switch (type.Code)
         {
-            case 0x26: case 0x68: return Integer(data);
-            case 0x6D: return data.Length == 4 ? BitConverter.ToSingle(data) : BitConverter.ToDouble(data);
             case 0x24: return new Guid(data).ToString();
             case 0x6F:
-                var date = data.Length == 4
-                    ? Epoch.AddDays(BitConverter.ToUInt16(data)).AddMinutes(BitConverter.ToUInt16(data, 2))
-                    : Epoch.AddDays(BitConverter.ToInt32(data)).AddMilliseconds(Math.Round(BitConverter.ToUInt32(data, 4) / 0.3));
+                var date = Epoch.AddDays(BitConverter.ToInt32(data)).AddMilliseconds(Math.Round(BitConverter.ToUInt32(data, 4) / 0.3));
                 return date.ToString(DateFormat, CultureInfo.InvariantCulture);
-            case 0x2A:
-                int timeLength = data.Length - 3;
-                long ticks = 0;
-                for (int i = timeLength - 1; i >= 0; i--) ticks = (ticks << 8) | data[i];
-                int days = data[timeLength] | (data[timeLength + 1] << 8) | (data[timeLength + 2] << 16);
-                var moment = new System.DateTime(1, 1, 1).AddDays(days).AddTicks(ticks * (long)Math.Pow(10, 7 - type.Scale));
-                return moment.ToString(DateFormat, CultureInfo.InvariantCulture);
             default:
-                var magnitude = new System.Numerics.BigInteger(data.AsSpan(1), isUnsigned: true);
-                return (double)(data[0] == 1 ? magnitude : -magnitude) / Math.Pow(10, type.Scale);
+                return data.Length switch { 1 => data[0], 4 => BitConverter.ToInt32(data), _ => BitConverter.ToInt64(data) };
         }
     }
 
