@@ -32,7 +32,8 @@ public class JobTests(Service service)
         string mobile = Service.NewMobile();
         var answer = await service.Form("authCodeLog/getCode", null, ("mobile", mobile), ("isRegister", "1"));
         Assert.Equal("00", Code(answer));
-        Assert.Equal((string)answer["data"]!["code"]!, Service.SentCode(mobile));
+        Assert.Null(answer["data"]);
+        Assert.Matches("^[0-9]{6}$", Service.SentCode(mobile));
     }
 
     [Fact]
@@ -57,6 +58,7 @@ public class JobTests(Service service)
         Assert.Equal("00", Code(await service.Form("authCodeLog/getCode", token, ("mobile", mobile), ("isRegister", "2"))));
         var answer = await service.Json("member/changePassword", new { mobile, code = Service.SentCode(mobile), password = "secret2", isRegister = "2" });
         Assert.Equal("00", Code(answer));
+        Assert.Equal("01", Code(await service.Json("member/changePassword", new { mobile, code = Service.SentCode(mobile), password = "secret3", isRegister = "2" })));
         Assert.NotNull(await service.Login(mobile, "secret2"));
         Assert.Null(await service.Login(mobile, "secret1"));
     }
@@ -134,8 +136,9 @@ public class JobTests(Service service)
     [Fact]
     public async Task Upload_saves_the_file_and_answers_its_id()
     {
+        var (_, token) = await service.Member();
         string batch = Guid.NewGuid().ToString();
-        var answer = await service.Upload(null, batch, "idcard");
+        var answer = await service.Upload(token, batch, "idcard");
         Assert.Equal("00", Code(answer));
         Assert.True((long)answer["data"]! > 0);
         var folder = Path.Combine(Service.Root, "004_DormeVexWebApi", "Upload", DateTime.Now.ToString("yyyyMM"));
@@ -178,7 +181,9 @@ public class JobTests(Service service)
         string batch = Guid.NewGuid().ToString();
         long kept = (long)(await service.Upload(token, batch, "idcard"))["data"]!;
         long deleted = (long)(await service.Upload(token, batch, "house"))["data"]!;
-        Assert.Equal("00", Code(await service.Form("khfw/delete", null, ("uploadId", deleted.ToString()))));
+        var (_, other) = await service.Member();
+        Assert.Equal("00", Code(await service.Form("khfw/delete", token, ("uploadId", deleted.ToString()))));
+        await service.Form("khfw/delete", other, ("uploadId", kept.ToString()));
         await service.Json("khfw/apply", new { categoryId = 1001, clientNo = 100001, batchId = batch }, token);
         var uploads = (await service.Get("khfw/caips", token))["data"]![0]!["uploadList"]!.AsArray();
         Assert.Equal(kept, (long)uploads.Single()!["uploadId"]!);

@@ -50,6 +50,7 @@ public class RuleTests(Service service)
         await service.Form("authCodeLog/getCode", null, ("mobile", mobile), ("isRegister", "1"));
         string wrong = Service.SentCode(mobile) == "123456" ? "654321" : "123456";
         Assert.Equal("验证码错误", Message(await service.Json("authCodeLog/register", new { mobile, code = wrong, password = "p", isRegister = "1" })));
+        Assert.Equal("验证码不存在", Message(await service.Json("authCodeLog/register", new { mobile, code = Service.SentCode(mobile), password = "p", isRegister = "1" })));
         Assert.Equal("验证码不存在", Message(await service.Json("member/changePassword", new { mobile, code = Service.SentCode(mobile), password = "p", isRegister = "2" })));
         Assert.Null(await service.Login(mobile, "p"));
     }
@@ -61,7 +62,7 @@ public class RuleTests(Service service)
         var (mobile, _) = await service.Member();
         for (int i = 0; i < 5; i++)
         {
-            Assert.Equal("登录密码错误", Message(await service.Json("member/login", new { loginName = mobile, passwd = "wrong" })));
+            Assert.Equal("登录密码错误", Message(await service.Json("member/login", new { loginName = new string(' ', i) + mobile, passwd = "wrong" })));
         }
         Assert.Equal("密码输错锁定", Message(await service.Json("member/login", new { loginName = mobile, passwd = "secret1" })));
     }
@@ -77,6 +78,8 @@ public class RuleTests(Service service)
             Assert.Equal("99", (string)(await service.Get("usersRecord/list?taskId=" + Guid.NewGuid(), token))["code"]!);
             Assert.Equal("99", (string)(await service.Form("qrCode/getQRCode", token, ("clientNo", "100001")))["code"]!);
             Assert.Equal("99", (string)(await service.Form("member/logout", token))["code"]!);
+            Assert.Equal("99", (string)(await service.Upload(token, Guid.NewGuid().ToString(), "idcard"))["code"]!);
+            Assert.Equal("99", (string)(await service.Form("khfw/delete", token, ("uploadId", "1")))["code"]!);
         }
         Assert.Equal("登录帐号不存在", Message(await service.Json("member/login", new { loginName = Service.NewMobile(), passwd = "x" })));
         Assert.Equal("获取验证码成功", Message(await service.Form("authCodeLog/getCode", null, ("mobile", Service.NewMobile()), ("isRegister", "1"))));
@@ -105,10 +108,12 @@ public class RuleTests(Service service)
     }
 
     [Fact]
-    public async Task Upload_needs_a_batch_or_tag_and_a_file()
+    public async Task Upload_needs_a_batch_or_tag_and_a_file_of_an_allowed_type()
     {
-        Assert.Equal("参数为空!", Message(await service.Upload(null, "", "")));
-        Assert.Equal("上传文件为空！", Message(await service.Upload(null, Guid.NewGuid().ToString(), "idcard", withFile: false)));
+        var (_, token) = await service.Member();
+        Assert.Equal("参数为空!", Message(await service.Upload(token, "", "")));
+        Assert.Equal("上传文件为空！", Message(await service.Upload(token, Guid.NewGuid().ToString(), "idcard", withFile: false)));
+        Assert.Equal("文件类型不正确！", Message(await service.Upload(token, Guid.NewGuid().ToString(), "idcard", fileName: "idcard.aspx")));
     }
 
     [Fact]

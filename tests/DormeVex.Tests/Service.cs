@@ -64,10 +64,10 @@ public sealed class Service : IDisposable
     }
 
     /// <summary>Uploads a file whose content is the batch id.</summary>
-    public async Task<JsonNode> Upload(string? token, string batchId, string fileTag, bool withFile = true)
+    public async Task<JsonNode> Upload(string? token, string batchId, string fileTag, bool withFile = true, string fileName = "idcard.jpg")
     {
         var content = new MultipartFormDataContent { { new StringContent(batchId), "batchId" }, { new StringContent(fileTag), "fileTag" } };
-        if (withFile) content.Add(new StringContent(batchId), "file", "idcard.jpg");
+        if (withFile) content.Add(new StringContent(batchId), "file", fileName);
         return await Send(HttpMethod.Post, "khfw/upload", content, token);
     }
 }

@@ -11,5 +11,6 @@ namespace DormeVex.IService
         int GetCount(string mobile, string isRegister);
         AuthCodeLogEntity FindEntity(string mobile, string isRegister);
         bool Exists(string mobile, string isRegister);
+        void Invalidate(string mobile, string isRegister);
     }
 }

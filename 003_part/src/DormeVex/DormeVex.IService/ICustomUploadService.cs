@@ -10,7 +10,7 @@ namespace DormeVex.IService
     {
         long Add(CustomUploadEntity entity);
         void Update(string taskId, string batchId);
-        void Delete(object keyValue);
+        void Delete(object keyValue, int staffId);
         IEnumerable<CustomUploadEntity> findList(string taskId);
     }
 }

@@ -60,5 +60,15 @@ namespace DormeVex.Service
         {
             return provider.Exists(mobile, isRegister);
         }
+
+        /// <summary>
+        /// 作废手机号的验证码
+        /// </summary>
+        /// <param name="mobile">手机号</param>
+        /// <param name="isRegister">是否注册</param>
+        public void Invalidate(string mobile, string isRegister)
+        {
+            provider.Invalidate(mobile, isRegister);
+        }
     }
 }

@@ -46,9 +46,10 @@ namespace DormeVex.Service
         /// 删除剔重上传记录
         /// </summary>
         /// <param name="keyValue">keyValue</param>
-        public void Delete(object keyValue)
+        /// <param name="staffId">上传人Id</param>
+        public void Delete(object keyValue, int staffId)
         {
-            provider.Delete(keyValue);
+            provider.Delete(keyValue, staffId);
         }
         public IEnumerable<CustomUploadEntity> findList(string taskId)
         {

@@ -109,7 +109,7 @@ namespace DormeVex.WebApi.Controllers
                 authCodeModel.authCodeType = isRegister;
                 authCodeModel.createTime = DateTime.Now;
                 authCodeLogService.Insert(authCodeModel);
-                return Success("获取验证码成功", new { code = code });
+                return Success("获取验证码成功");
             }
             catch (Exception ex)
             {
@@ -131,6 +131,7 @@ namespace DormeVex.WebApi.Controllers
                 {
                     return Error("验证码不存在");
                 }
+                authCodeLogService.Invalidate(registerModel.mobile, registerModel.isRegister);//验证码只可校验一次
 
                 if (!authCodeModel.authCode.Equals(registerModel.code))
                 {

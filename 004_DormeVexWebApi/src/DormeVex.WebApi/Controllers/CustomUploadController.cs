@@ -28,6 +28,7 @@ namespace DormeVex.WebApi.Controllers
         /// 附件上传
         /// </summary>
         /// <returns></returns>
+        [HandlerLogin(LoginMode.Enforce)]
         [HttpPost, Route("khfw/upload")]
         public HttpResponseMessage workOrderUpload()
         {
@@ -44,6 +45,10 @@ namespace DormeVex.WebApi.Controllers
                 var path = HostingEnvironment.MapPath(getFilePath(out path1));
                 if (fileCollection.Count > 0)
                 {
+                    if (Array.IndexOf(new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".pdf" }, Path.GetExtension(fileCollection[0].FileName).ToLower()) < 0)
+                    {
+                        return Error("文件类型不正确！");
+                    }
                     if (!Directory.Exists(path))
                     {
                         Directory.CreateDirectory(path);
@@ -100,13 +105,14 @@ namespace DormeVex.WebApi.Controllers
         /// 附件删除
         /// </summary>
         /// <returns></returns>
+        [HandlerLogin(LoginMode.Enforce)]
         [HttpPost, Route("khfw/delete")]
         public HttpResponseMessage workOrderDelete()
         {
             try
             {
                 string uploadId = HttpContext.Current.Request.Form["uploadId"];
-                service.Delete(uploadId);
+                service.Delete(uploadId, CurrentUserId);
                 return Success("删除成功!");
             }
             catch (Exception ex)

@@ -34,7 +34,7 @@ namespace DormeVex.WebApi.Controllers
         {
             try
             {
-                string loginName = loginModel.loginName;
+                string loginName = loginModel.loginName.Trim();
                 string passwd = loginModel.passwd;
 
                 MemberEntity member = memberService.FindByLoginNameEntity(loginName.Trim());
@@ -82,6 +82,7 @@ namespace DormeVex.WebApi.Controllers
                 {
                     return Error("验证码不存在");
                 }
+                authCodeLogService.Invalidate(registerModel.mobile, registerModel.isRegister);//验证码只可校验一次
 
                 if (!authCodeModel.authCode.Equals(registerModel.code))
                 {

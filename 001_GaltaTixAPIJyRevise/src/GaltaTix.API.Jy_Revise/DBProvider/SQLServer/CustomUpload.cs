@@ -28,11 +28,11 @@ namespace DormeVex.DBProvider.SQLServer
             ExecuteBySql(strSql, new { taskId = taskId, batchId = batchId });
         }
 
-        public void Delete(object keyValue)
+        public void Delete(object keyValue, int staffId)
         {
             string strSql = @"DELETE FROM OC_CUSTOM_UPLOAD
-                 WHERE UPLOAD_ID=@UPLOAD_ID";
-            ExecuteBySql(strSql, new { UPLOAD_ID = keyValue.ToInt() });
+                 WHERE UPLOAD_ID=@UPLOAD_ID AND CREATE_STAFF_ID=@CREATE_STAFF_ID";
+            ExecuteBySql(strSql, new { UPLOAD_ID = keyValue.ToInt(), CREATE_STAFF_ID = staffId });
         }
 
         public IEnumerable<CustomUploadEntity> findList(string taskId)
@@ -49,6 +49,11 @@ namespace DormeVex.DBProvider.SQLServer
         }
 
         void IDBProvider<CustomUploadEntity>.Insert(CustomUploadEntity entity)
+        {
+            throw new NotSupportedException();
+        }
+
+        void IDBProvider<CustomUploadEntity>.Delete(object keyValue)
         {
             throw new NotSupportedException();
         }

@@ -10,5 +10,6 @@ namespace DormeVex.DBProvider
         int GetCount(string mobile, string isRegister);
         AuthCodeLogEntity FindEntity(string mobile, string isRegister);
         bool Exists(string mobile, string isRegister);
+        void Invalidate(string mobile, string isRegister);
     }
 }

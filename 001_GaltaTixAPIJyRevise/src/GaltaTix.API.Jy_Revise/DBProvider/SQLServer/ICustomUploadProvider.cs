@@ -8,6 +8,8 @@ namespace DormeVex.DBProvider
         long Add(CustomUploadEntity entity);
         //标记taskId 的方法
         void Update(string taskId, string batchId);
+        //只删除上传人自己的附件
+        void Delete(object keyValue, int staffId);
 
         IEnumerable<CustomUploadEntity> findList(string taskId);
     }

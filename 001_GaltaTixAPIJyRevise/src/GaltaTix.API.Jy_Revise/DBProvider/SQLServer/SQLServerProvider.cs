@@ -120,7 +120,7 @@ namespace DormeVex.DBProvider.SQLServer
             //定义分页SQL语句
             string _pageSQLText = "SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY {1}) ROW_INDEX,{0}) AS  T0 WHERE ROW_INDEX BETWEEN {2} AND {3}";
             if (sql.StartsWith("SELECT", StringComparison.CurrentCultureIgnoreCase))
-                sql = sql.Replace("SELECT", string.Empty);
+                sql = sql.Substring("SELECT".Length);
             if (index < 1)
                 index = 1;
             int startIndex = (index - 1) * size + 1;//开始记录

@@ -29,6 +29,7 @@ namespace DormeVex.DBProvider.SQLServer
                     {
                        //事务回滚
                         Transaction.Rollback();
+                        throw;
                     }
                 }
             }
