@@ -19,16 +19,16 @@ wait_port() {
   return 1
 }
 
-dotnet stubs/SqlServer/bin/SqlServer.dll 14333 "$run/DormeVex.db" 001_GaltaTixAPIJyRevise/DormeVex.sql > "$run/sqlserver.log" 2>&1 &
+dotnet stubs/SqlServer/bin/SqlServer.dll 14333 "$run/DormeVex.db" DormeVex.DBProvider/DormeVex.sql > "$run/sqlserver.log" 2>&1 &
 echo $! > "$run/sqlserver.pid"
 dotnet stubs/Ifs/bin/Ifs.dll 8087 stubs/Ifs/data.json "$run/outbox.txt" > "$run/ifs.log" 2>&1 &
 echo $! > "$run/ifs.pid"
 wait_port 14333
 wait_port 8087
 
-fastcgi-mono-server4 /applications=/:"$root/004_DormeVexWebApi" /socket=tcp:127.0.0.1:9086 > "$run/fastcgi.log" 2>&1 &
+fastcgi-mono-server4 /applications=/:"$root/DormeVex.WebApi" /socket=tcp:127.0.0.1:9086 > "$run/fastcgi.log" 2>&1 &
 echo $! > "$run/fastcgi.pid"
-sed -e "s|@RUN@|$run|g" -e "s|@WEBROOT@|$root/004_DormeVexWebApi|g" nginx.conf > "$run/nginx.conf"
+sed -e "s|@RUN@|$run|g" -e "s|@WEBROOT@|$root/DormeVex.WebApi|g" nginx.conf > "$run/nginx.conf"
 nginx -p "$run" -c "$run/nginx.conf"
 wait_port 9086
 wait_port 8086

@@ -141,7 +141,7 @@ public class JobTests(Service service)
         var answer = await service.Upload(token, batch, "idcard");
         Assert.Equal("00", Code(answer));
         Assert.True((long)answer["data"]! > 0);
-        var folder = Path.Combine(Service.Root, "004_DormeVexWebApi", "Upload", DateTime.Now.ToString("yyyyMM"));
+        var folder = Path.Combine(Service.Root, "DormeVex.WebApi", "Upload", DateTime.Now.ToString("yyyyMM"));
         Assert.Contains(Directory.GetFiles(folder), f => File.ReadAllText(f) == batch);
     }
 

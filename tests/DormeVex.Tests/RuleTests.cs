@@ -104,7 +104,7 @@ public class RuleTests(Service service)
         Assert.Equal("客户号不能为空", Message(await service.Form("client/untying", token, ("clientNo", ""))));
         Assert.Equal("客户号不能为空！", Message(await service.Form("qrCode/getQRCode", token, ("clientNo", ""))));
         Assert.Equal("客户号不正确！", Message(await service.Form("qrCode/getQRCode", token, ("clientNo", "/../../../x"))));
-        Assert.False(File.Exists(Path.Combine(Service.Root, "004_DormeVexWebApi", "x.png")));
+        Assert.False(File.Exists(Path.Combine(Service.Root, "DormeVex.WebApi", "x.png")));
     }
 
     [Fact]
