@@ -1,4 +1,4 @@
-// Stand-in for ThoughtWorks.QRCode.Codec.QRCodeEncoder (not served): the members QRodeController uses,
+// Stand-in for ThoughtWorks.QRCode.Codec.QRCodeEncoder (not served): the members QRCodeController uses,
 // encoding with QRCoder.
 using System.Drawing;
 using System.Text;

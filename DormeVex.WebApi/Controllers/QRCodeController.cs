@@ -12,7 +12,7 @@ using ThoughtWorks.QRCode.Codec;
  
 namespace DormeVex.WebApi.Controllers
 {
-   public class QRodeController : ApiControllerBase
+   public class QRCodeController : ApiControllerBase
     {
 
         /// <summary>
