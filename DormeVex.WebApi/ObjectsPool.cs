@@ -43,7 +43,7 @@ namespace DormeVex.WebApi
                 Where(t => t.Name.EndsWith("Service")).
                 AsImplementedInterfaces();
 
-            //dataAccess layerr
+            //dataAccess layer
             Assembly dataAccess = Assembly.Load(eNamespace.Replace(".WebApi", ".DBProvider"));
             builder.RegisterAssemblyTypes(dataAccess)
                 .Where(t => t.Namespace.EndsWith("SQLServer"))

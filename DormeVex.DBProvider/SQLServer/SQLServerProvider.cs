@@ -184,7 +184,7 @@ namespace DormeVex.DBProvider.SQLServer
         }
         #endregion
 
-        protected T Q<T>(Func<IDbConnection, T> func) where T : class, new()
+        protected T Query<T>(Func<IDbConnection, T> func) where T : class, new()
         {
             using (IDbConnection conn = Connection)
             {

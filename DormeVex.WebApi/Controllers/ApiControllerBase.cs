@@ -68,7 +68,7 @@ namespace DormeVex.WebApi.Controllers
         /// 删除缓存
         /// </summary>
         /// <param name="cacheKey"></param>
-        public void RomveCache(string cacheKey)
+        public void RemoveCache(string cacheKey)
         {
             CacheFactory.Cache().RemoveCache(cacheKey);
         }

@@ -98,7 +98,7 @@ namespace DormeVex.WebApi.Controllers
         /// </summary>
         /// <returns></returns>
         [HttpGet, Route("khfw/caips")]
-        public HttpResponseMessage workOrderApply()
+        public HttpResponseMessage workOrderList()
         {
             try
             {

@@ -41,8 +41,8 @@ namespace DormeVex.WebApi.Controllers
                 {
                     return Error("参数为空!");
                 }
-                string path1 = "";
-                var path = HostingEnvironment.MapPath(getFilePath(out path1));
+                string virtualPath;
+                var path = HostingEnvironment.MapPath(getFilePath(out virtualPath));
                 if (fileCollection.Count > 0)
                 {
                     if (Array.IndexOf(new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".pdf" }, Path.GetExtension(fileCollection[0].FileName).ToLower()) < 0)
@@ -64,7 +64,7 @@ namespace DormeVex.WebApi.Controllers
                     customUpload.batchId = batchId;
                     customUpload.fileTag = fileTag;
                     customUpload.fileName = fileName;
-                    customUpload.uploadFile = path1+fileName;
+                    customUpload.uploadFile = virtualPath+fileName;
                     customUpload.createStaffId = CurrentUserId;
 
                     long sid = service.Add(customUpload);
@@ -82,10 +82,10 @@ namespace DormeVex.WebApi.Controllers
         /// 获取文件路径
         /// </summary>
         /// <returns></returns>
-        private string getFilePath(out string path1)
+        private string getFilePath(out string virtualPath)
         {
             DateTime date = DateTime.Now;
-            return path1 = "/Upload/" + date.ToString("yyyyMM") + "/";
+            return virtualPath = "/Upload/" + date.ToString("yyyyMM") + "/";
         }
         /// <summary>
         /// 重写文件名称

@@ -73,7 +73,7 @@ namespace DormeVex.WebApi.Controllers
         /// </summary>
         /// <returns></returns>
         [HttpPost, Route("member/changePassword")]
-        public HttpResponseMessage Register(AuthCodeLogModel registerModel)
+        public HttpResponseMessage ChangePassword(AuthCodeLogModel registerModel)
         {
             try
             {
@@ -118,7 +118,7 @@ namespace DormeVex.WebApi.Controllers
         {
             try
             {              
-                RomveCache(Token);
+                RemoveCache(Token);
                 return Success("退出登录成功！");
             }
             catch (Exception ex)

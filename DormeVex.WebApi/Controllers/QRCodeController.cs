@@ -100,7 +100,7 @@ namespace DormeVex.WebApi.Controllers
             Image backgroundImage = qRCodeEncoder.Encode(payUrl, System.Text.Encoding.Default);
 
 			//2.把二维码和logo组合后生成新的图片
-            Bitmap bmap = new Bitmap(CombinImage(backgroundImage, logoPath));
+            Bitmap bmap = new Bitmap(CombineImage(backgroundImage, logoPath));
             MemoryStream ms1 = new MemoryStream();
             bmap.Save(ms1, System.Drawing.Imaging.ImageFormat.Png);
 
@@ -123,16 +123,16 @@ namespace DormeVex.WebApi.Controllers
         }
 
         //合并图片
-        public static System.Drawing.Image CombinImage(System.Drawing.Image imgBack, string destImg)
+        public static System.Drawing.Image CombineImage(System.Drawing.Image imgBack, string logoPath)
         {
             Graphics g = System.Drawing.Graphics.FromImage(imgBack);
 
             g.DrawImage(imgBack, 0, 0, imgBack.Width, imgBack.Height);//画二维码
-            if (!string.IsNullOrEmpty(destImg))
+            if (!string.IsNullOrEmpty(logoPath))
             {
-                Image img = System.Drawing.Image.FromFile(destImg);
+                Image img = System.Drawing.Image.FromFile(logoPath);
                 if (img.Height != 65 || img.Width != 65)
-                    img = KiResizeImage(img, 65, 65, 0);
+                    img = ResizeImage(img, 65, 65, 0);
                 g.DrawImage(img, imgBack.Width / 2 - img.Width / 2, imgBack.Width / 2 - img.Width / 2, img.Width, img.Height);//画log图片
             }
 			GC.Collect();
@@ -148,7 +148,7 @@ namespace DormeVex.WebApi.Controllers
         /// <param name="newH">新的高度</param>
         /// <param name="Mode">保留着，暂时未用</param>
         /// <returns>处理以后的图片</returns>
-        public static System.Drawing.Image KiResizeImage(System.Drawing.Image bmp, int newW, int newH, int Mode)
+        public static System.Drawing.Image ResizeImage(System.Drawing.Image bmp, int newW, int newH, int Mode)
         {
             try
             {
