@@ -40,7 +40,6 @@ namespace DormeVex.DBProvider.SQLServer
         }
         public string GetTaskNo()
         {
-            string num = "";
             using (IDbConnection connection = Connection)
             {
                 DynamicParameters p = new DynamicParameters();
@@ -49,9 +48,8 @@ namespace DormeVex.DBProvider.SQLServer
                 p.Add("@NewCode", "", dbType: DbType.String, direction: ParameterDirection.Output);
                 connection.Execute("P_GetNewTaskNo", p, null, null, CommandType.StoredProcedure);
 
-                num = p.Get<string>("@NewCode");
+                return p.Get<string>("@NewCode");
             }
-            return num;
         }
     }
 }

@@ -12,14 +12,12 @@ namespace DormeVex.DBProvider.SQLServer
     {
         public long Add(CustomUploadEntity entity)
         {
-            long l = 0;
             using (IDbConnection conn = Connection)
             {
                 var strSql = @"INSERT INTO OC_CUSTOM_UPLOAD(UPLOAD_FILE_ID,BATCH_ID,FILE_NAME,UPLOAD_FILE,FILE_TAG,CREATE_TIME,CREATE_STAFF_ID) output INSERTED.UPLOAD_ID
                  VALUES(@uploadFileId,@batchId,@fileName,@uploadFile,@fileTag,getdate(),@createStaffId)";
-                l = conn.Query<long>(strSql, new { uploadFileId = entity.uploadFileId, batchId = entity.batchId, fileName = entity.fileName, uploadFile = entity.uploadFile, fileTag = entity.fileTag, createStaffId = entity.createStaffId }).FirstOrDefault();
+                return conn.Query<long>(strSql, new { uploadFileId = entity.uploadFileId, batchId = entity.batchId, fileName = entity.fileName, uploadFile = entity.uploadFile, fileTag = entity.fileTag, createStaffId = entity.createStaffId }).FirstOrDefault();
             }
-            return l;
         }
 
         public void Update(string taskId, string batchId)

@@ -13,14 +13,12 @@ namespace DormeVex.DBProvider.SQLServer
         }
         public int GetLoginCount(string mobile)
         {
-            var count = 0;
             using (IDbConnection conn = Connection)
             {
                 var strSql = @"SELECT COUNT(1) FROM S_LOGIN_LOG
                  WHERE LOGIN_NAME=@LOGIN_NAME AND datediff(day,LOGIN_DATE,getdate())=0 ";
-                count = conn.Query<int>(strSql, new { LOGIN_NAME = mobile }).FirstOrDefault();
+                return conn.Query<int>(strSql, new { LOGIN_NAME = mobile }).FirstOrDefault();
             }
-            return count;
         }
     }
 }

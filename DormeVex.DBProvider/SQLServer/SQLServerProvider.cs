@@ -201,13 +201,11 @@ namespace DormeVex.DBProvider.SQLServer
         /// <returns></returns>
         public long Insert<T>(T entity) where T : class
         {
-            long l = 0;
             using (IDbConnection conn = Connection)
             {
                 conn.Insert(entity);
-                l = conn.GetKey<T>();
+                return conn.GetKey<T>();
             }
-            return l;
         }
         /// <summary>
         /// 修改对象
@@ -256,8 +254,7 @@ namespace DormeVex.DBProvider.SQLServer
         {
             using (IDbConnection conn = Connection)
             {
-                int l = conn.GetCount<T>(condsSql).ToInt();
-                return l;
+                return conn.GetCount<T>(condsSql).ToInt();
             }
         }
         /// <summary>
@@ -287,7 +284,7 @@ namespace DormeVex.DBProvider.SQLServer
         {
             using (IDbConnection conn = Connection)
             {
-                long total = 0;
+                long total;
                 var rows = conn.GetPage<T>(condsSql, orderbySql, pageIndex, pageSize, out total);
                 PageListEntity<T> pageEntity = new PageListEntity<T>();
                 pageEntity.total = total;
@@ -306,8 +303,7 @@ namespace DormeVex.DBProvider.SQLServer
         /// <returns></returns>
         protected string GetTotalSql(string sql)
         {
-            string strSql = string.Format("SELECT COUNT(1) FROM ({0}) t", sql);
-            return strSql;
+            return string.Format("SELECT COUNT(1) FROM ({0}) t", sql);
         }
         /// <summary>
         /// 执行Sql语句，返回DataTable

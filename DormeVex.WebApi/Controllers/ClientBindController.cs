@@ -49,7 +49,6 @@ namespace DormeVex.WebApi.Controllers
 
                 ClientEntity clientEntity = result.data.ToString().ToObject<List<ClientEntity>>().FirstOrDefault();
                 clientModel.userId = CurrentUserId;
-                clientModel.address = clientEntity.mobile;//APP端无address
                 clientModel.mobile = clientEntity.mobile;
                 clientModel.idCardType = clientEntity.idCardType;
                 clientModel.idCard = clientEntity.idCard;

@@ -59,7 +59,6 @@ namespace DormeVex.WebApi.Controllers
                 cae.repairReason = model.repairReason;
                 cae.reportType = model.reportType;
                 cae.suggestion = model.suggestion;
-                cae.dataSource = model.dataSource;
                 cae.taskId = Guid.NewGuid();
                 cae.batchId = model.batchId;
                 cae.categoryId = model.categoryId;

@@ -56,7 +56,6 @@ namespace DormeVex.WebApi.Controllers
 
                     string fileName = getFileName(path, fileCollection[0].FileName);//获取文件名称
                     string filePath = path + fileName;//文件路径
-                    int fileSize = fileCollection[0].ContentLength;//文件大小
                     fileCollection[0].SaveAs(filePath);
 
                     CustomUploadEntity customUpload = new CustomUploadEntity();
@@ -84,8 +83,7 @@ namespace DormeVex.WebApi.Controllers
         /// <returns></returns>
         private string getFilePath(out string virtualPath)
         {
-            DateTime date = DateTime.Now;
-            return virtualPath = "/Upload/" + date.ToString("yyyyMM") + "/";
+            return virtualPath = "/Upload/" + DateTime.Now.ToString("yyyyMM") + "/";
         }
         /// <summary>
         /// 重写文件名称
@@ -95,8 +93,7 @@ namespace DormeVex.WebApi.Controllers
         /// <returns></returns>
         private string getFileName(string filePath, string fileName)
         {
-            fileName = Guid.NewGuid().ToString("N").ToUpper() + Path.GetExtension(fileName);
-            return fileName;
+            return Guid.NewGuid().ToString("N").ToUpper() + Path.GetExtension(fileName);
         }
 
 

@@ -96,7 +96,7 @@ namespace DormeVex.WebApi.Controllers
                         List<FareEntity> rsFareList = fareObj.data.ToString().ToObject<List<FareEntity>>();
                         if (rsFareList != null && rsFareList.Count > 0)
                         {
-                            decimal rsBalance = rsFareList.Where(p => p.writeFlag == "未销账").ToList().Select(x => x.balance).Sum();
+                            decimal rsBalance = rsFareList.Where(p => p.writeFlag == "未销账").Select(x => x.balance).Sum();
                             client.balance = rsBalance;
                             client.writeFlag = "未销账";
                             if (rsBalance >= 0)

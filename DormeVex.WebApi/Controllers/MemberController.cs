@@ -37,7 +37,7 @@ namespace DormeVex.WebApi.Controllers
                 string loginName = loginModel.loginName.Trim();
                 string passwd = loginModel.passwd;
 
-                MemberEntity member = memberService.FindByLoginNameEntity(loginName.Trim());
+                MemberEntity member = memberService.FindByLoginNameEntity(loginName);
                 if (member == null)
                 {
                     return Error("登录帐号不存在");
