@@ -60,7 +60,7 @@ namespace DormeVex.WebApi
                 {
                     code = "99",
                     message = "会话超时，请重新登录！"
-                }.ToJson(), Encoding.GetEncoding("UTF-8"), "application/json")
+                }.ToJson(), Encoding.UTF8, "application/json")
             };
         }
     }

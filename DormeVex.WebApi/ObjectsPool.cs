@@ -51,7 +51,7 @@ namespace DormeVex.WebApi
 
 
             //依赖注入 webapi  controllers
-            builder.RegisterApiControllers(System.Reflection.Assembly.GetExecutingAssembly());
+            builder.RegisterApiControllers(Assembly.GetExecutingAssembly());
             Container = builder.Build();
 
             HttpConfiguration config = GlobalConfiguration.Configuration;

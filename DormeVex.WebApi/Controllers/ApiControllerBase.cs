@@ -126,7 +126,7 @@ namespace DormeVex.WebApi.Controllers
         {
             return new HttpResponseMessage
             {
-                Content = new StringContent(new ResponeEntity { code = _code, message = _msg, data = _data }.ToJson(), Encoding.GetEncoding("UTF-8"), "application/json")
+                Content = new StringContent(new ResponeEntity { code = _code, message = _msg, data = _data }.ToJson(), Encoding.UTF8, "application/json")
             };
         }
 
@@ -154,8 +154,7 @@ namespace DormeVex.WebApi.Controllers
             {
                 var contentbyte = Convert.FromBase64String(strParams);
                 string dataStr = Encoding.UTF8.GetString(contentbyte);//base64解析                  
-                T data = dataStr.ToObject<T>();
-                return data;
+                return dataStr.ToObject<T>();
             }
             else
             {

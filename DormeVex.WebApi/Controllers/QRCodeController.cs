@@ -102,7 +102,7 @@ namespace DormeVex.WebApi.Controllers
 			//2.把二维码和logo组合后生成新的图片
             Bitmap bmap = new Bitmap(CombineImage(backgroundImage, logoPath));
             MemoryStream ms1 = new MemoryStream();
-            bmap.Save(ms1, System.Drawing.Imaging.ImageFormat.Png);
+            bmap.Save(ms1, ImageFormat.Png);
 
             Image bmp = Image.FromStream(ms1);
             Bitmap bmp1 = new Bitmap(bmp);
@@ -123,14 +123,14 @@ namespace DormeVex.WebApi.Controllers
         }
 
         //合并图片
-        public static System.Drawing.Image CombineImage(System.Drawing.Image imgBack, string logoPath)
+        public static Image CombineImage(Image imgBack, string logoPath)
         {
-            Graphics g = System.Drawing.Graphics.FromImage(imgBack);
+            Graphics g = Graphics.FromImage(imgBack);
 
             g.DrawImage(imgBack, 0, 0, imgBack.Width, imgBack.Height);//画二维码
             if (!string.IsNullOrEmpty(logoPath))
             {
-                Image img = System.Drawing.Image.FromFile(logoPath);
+                Image img = Image.FromFile(logoPath);
                 if (img.Height != 65 || img.Width != 65)
                     img = ResizeImage(img, 65, 65, 0);
                 g.DrawImage(img, imgBack.Width / 2 - img.Width / 2, imgBack.Width / 2 - img.Width / 2, img.Width, img.Height);//画log图片
@@ -148,12 +148,12 @@ namespace DormeVex.WebApi.Controllers
         /// <param name="newH">新的高度</param>
         /// <param name="Mode">保留着，暂时未用</param>
         /// <returns>处理以后的图片</returns>
-        public static System.Drawing.Image ResizeImage(System.Drawing.Image bmp, int newW, int newH, int Mode)
+        public static Image ResizeImage(Image bmp, int newW, int newH, int Mode)
         {
             try
             {
-                System.Drawing.Image b = new System.Drawing.Bitmap(newW, newH);
-                Graphics g = System.Drawing.Graphics.FromImage(b);
+                Image b = new Bitmap(newW, newH);
+                Graphics g = Graphics.FromImage(b);
                 // 插值算法的质量
                 g.InterpolationMode = InterpolationMode.HighQualityBicubic;
                 g.DrawImage(bmp, new Rectangle(0, 0, newW, newH), new Rectangle(0, 0, bmp.Width, bmp.Height), GraphicsUnit.Pixel);

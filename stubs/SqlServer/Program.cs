@@ -328,7 +328,7 @@ public class Session
     static void TypeInfo(BinaryWriter w, TdsType type)
     {
         w.Write(type.Code);
-        if (type.Code == 0xE7)
+        if (type.Code == TdsType.NVarChar.Code)
         {
             w.Write((ushort)type.Length);
             w.Write(Collation);
@@ -341,7 +341,7 @@ public class Session
 
     static void Value(BinaryWriter w, TdsType type, object value)
     {
-        bool varLength = type.Code == 0xE7;
+        bool varLength = type.Code == TdsType.NVarChar.Code;
         if (value == null || value == DBNull.Value)
         {
             if (varLength) w.Write((ushort)0xFFFF); else w.Write((byte)0);
