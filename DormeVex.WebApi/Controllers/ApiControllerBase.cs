@@ -171,8 +171,7 @@ namespace DormeVex.WebApi.Controllers
             if (!strParams.IsEmpty())
             {
                 var contentbyte = Convert.FromBase64String(strParams);
-                string dataStr = Encoding.UTF8.GetString(contentbyte);//base64解析                  
-                return dataStr;
+                return Encoding.UTF8.GetString(contentbyte);//base64解析
             }
             return "";
         }
