@@ -93,7 +93,7 @@ namespace DormeVex.WebApi.Controllers
 
                 string strParams = string.Format("data={0}", model.ToJson());
 
-                string strResult = HttpMethods.HttpPost(ConfigHelper.GetValue("IfsHostUrl").TrimStart('/') + "/sms/send", strParams, null);
+                string strResult = HttpMethods.HttpPost(ConfigHelper.GetValue("IfsHostUrl").TrimEnd('/') + "/sms/send", strParams, null);
 
                 log.Info("接收短信接口:" + strResult.ToJson());
 

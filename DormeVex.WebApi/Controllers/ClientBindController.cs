@@ -34,7 +34,7 @@ namespace DormeVex.WebApi.Controllers
             {
                 //根据客户号查询IFS获取客户实体信息
                 string strParams = string.Format("data={0}", clientModel.ToJson());
-                string strResult = HttpMethods.HttpPost(ConfigHelper.GetValue("IfsHostUrl").TrimStart('/') + "/client/query", strParams, null);
+                string strResult = HttpMethods.HttpPost(ConfigHelper.GetValue("IfsHostUrl").TrimEnd('/') + "/client/query", strParams, null);
                 ResponeEntity result = strResult.ToObject<ResponeEntity>();
                 if (result.code != "00")
                 {
@@ -75,7 +75,7 @@ namespace DormeVex.WebApi.Controllers
             {
                 //根据客户号查询IFS获取客户实体信息
                 string strParams = string.Format("data={0}", clientModel.ToJson());
-                string strResult = HttpMethods.HttpPost(ConfigHelper.GetValue("IfsHostUrl").TrimStart('/') + "/client/query", strParams, null);
+                string strResult = HttpMethods.HttpPost(ConfigHelper.GetValue("IfsHostUrl").TrimEnd('/') + "/client/query", strParams, null);
                 ResponeEntity result = strResult.ToObject<ResponeEntity>();
                 if (result.code == "00")
                 {

@@ -35,7 +35,7 @@ namespace DormeVex.WebApi.Controllers
             try
             {
                 string strParams = string.Format("clientNo={0}", clientNo);
-                string strResult = HttpMethods.HttpPost(ConfigHelper.GetValue("IfsHostUrl").TrimStart('/') + "/fare/query", strParams, null);
+                string strResult = HttpMethods.HttpPost(ConfigHelper.GetValue("IfsHostUrl").TrimEnd('/') + "/fare/query", strParams, null);
                 ResponeEntity result = strResult.ToObject<ResponeEntity>();
                 if (result.code == "00")
                 {
@@ -67,7 +67,7 @@ namespace DormeVex.WebApi.Controllers
                     client.clientNo = v.clientNo;
                     client.clientName = v.clientName;
                     string clientParams = string.Format("data={0}", client.ToJson());
-                    string clientResult = HttpMethods.HttpPost(ConfigHelper.GetValue("IfsHostUrl").TrimStart('/') + "/client/query", clientParams, null);
+                    string clientResult = HttpMethods.HttpPost(ConfigHelper.GetValue("IfsHostUrl").TrimEnd('/') + "/client/query", clientParams, null);
                     ResponeEntity clientObj = clientResult.ToObject<ResponeEntity>();
                     if (clientObj.code == "00")
                     {
@@ -89,7 +89,7 @@ namespace DormeVex.WebApi.Controllers
 
                     //获取用户余额信息
                     string fareParams = string.Format("clientNo={0}", v.clientNo);
-                    string fareResult = HttpMethods.HttpPost(ConfigHelper.GetValue("IfsHostUrl").TrimStart('/') + "/fare/query", fareParams, null);
+                    string fareResult = HttpMethods.HttpPost(ConfigHelper.GetValue("IfsHostUrl").TrimEnd('/') + "/fare/query", fareParams, null);
                     ResponeEntity fareObj = fareResult.ToObject<ResponeEntity>();
                     if (fareObj.code == "00")
                     {
