@@ -97,27 +97,25 @@ namespace DormeVex.WebApi.Controllers
             qRCodeEncoder.QRCodeErrorCorrect = QRCodeEncoder.ERROR_CORRECTION.M;
             qRCodeEncoder.QRCodeVersion = 0;
             qRCodeEncoder.QRCodeScale = 4;
-            Image backgroundImage = qRCodeEncoder.Encode(payUrl, System.Text.Encoding.Default);
+            using (Image backgroundImage = qRCodeEncoder.Encode(payUrl, System.Text.Encoding.Default))
 
 			//2.把二维码和logo组合后生成新的图片
-            Bitmap bmap = new Bitmap(CombineImage(backgroundImage, logoPath));
-            MemoryStream ms1 = new MemoryStream();
-            bmap.Save(ms1, ImageFormat.Png);
+            using (Bitmap bmap = new Bitmap(CombineImage(backgroundImage, logoPath)))
+            using (MemoryStream ms1 = new MemoryStream())
+            {
+                bmap.Save(ms1, ImageFormat.Png);
 
-            Image bmp = Image.FromStream(ms1);
-            Bitmap bmp1 = new Bitmap(bmp);
-
-            MemoryStream ms2 = new MemoryStream();
-            bmp1.Save(ms2, ImageFormat.Jpeg);
-            FileStream fs = new FileStream(HttpContext.Current.Server.MapPath(imgPath), FileMode.Create);
-            ms2.WriteTo(fs);
+                using (Image bmp = Image.FromStream(ms1))
+                using (Bitmap bmp1 = new Bitmap(bmp))
+                using (MemoryStream ms2 = new MemoryStream())
+                using (FileStream fs = new FileStream(HttpContext.Current.Server.MapPath(imgPath), FileMode.Create))
+                {
+                    bmp1.Save(ms2, ImageFormat.Png);
+                    ms2.WriteTo(fs);
+                }
+            }
 
             //3.释放资源
-            ms2.Close();
-            fs.Close();
-
-            ms2.Dispose();
-            fs.Dispose();
             GC.Collect();
           
         }
@@ -125,15 +123,20 @@ namespace DormeVex.WebApi.Controllers
         //合并图片
         public static Image CombineImage(Image imgBack, string logoPath)
         {
-            Graphics g = Graphics.FromImage(imgBack);
-
-            g.DrawImage(imgBack, 0, 0, imgBack.Width, imgBack.Height);//画二维码
-            if (!string.IsNullOrEmpty(logoPath))
+            using (Graphics g = Graphics.FromImage(imgBack))
             {
-                Image img = Image.FromFile(logoPath);
-                if (img.Height != 65 || img.Width != 65)
-                    img = ResizeImage(img, 65, 65, 0);
-                g.DrawImage(img, imgBack.Width / 2 - img.Width / 2, imgBack.Width / 2 - img.Width / 2, img.Width, img.Height);//画log图片
+                g.DrawImage(imgBack, 0, 0, imgBack.Width, imgBack.Height);//画二维码
+                if (!string.IsNullOrEmpty(logoPath))
+                {
+                    using (Image logo = Image.FromFile(logoPath))
+                    {
+                        Image img = logo;
+                        if (img.Height != 65 || img.Width != 65)
+                            img = ResizeImage(img, 65, 65, 0);
+                        g.DrawImage(img, imgBack.Width / 2 - img.Width / 2, imgBack.Width / 2 - img.Width / 2, img.Width, img.Height);//画log图片
+                        img.Dispose();
+                    }
+                }
             }
 			GC.Collect();
             return imgBack;
@@ -162,7 +165,7 @@ namespace DormeVex.WebApi.Controllers
             }
             catch
             {
-                return null;
+                throw;
             }
         }
     }

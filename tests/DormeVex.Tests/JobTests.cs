@@ -211,7 +211,7 @@ public class JobTests(Service service)
         {
             var image = await service.Http.GetAsync(url);
             Assert.StartsWith("image/", image.Content.Headers.ContentType!.MediaType);
-            Assert.Equal(new byte[] { 0xFF, 0xD8 }, (await image.Content.ReadAsByteArrayAsync())[..2]);
+            Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, (await image.Content.ReadAsByteArrayAsync())[..4]);
         }
     }
 }
